@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CharacterComponent : MonoBehaviour
+{
+    /// <summary>
+    /// Links a scene object to its character asset.
+    /// </summary>
+    public CharacterData characterData;
+}
