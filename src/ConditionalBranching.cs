@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -21,6 +22,13 @@ public class ComparisonCondition : RBranchCondition
     /// Compared against the character variable using `operation`.
     /// </summary>
     public int value;
+}
+
+[Serializable]
+public class LogicalCondition : RBranchCondition
+{
+    public Operator.Logical operation;
+    [SerializeReference] public List<RBranchCondition> children;
 }
 
 #endregion

@@ -1,4 +1,3 @@
-using Unity.VisualScripting;
 using UnityEngine;
 
 //shows where this body part (on the prefab) is linked to a specific part of the torso (aka how it connects to the body)

@@ -3,8 +3,6 @@ using System.Threading.Tasks;
 using UnityEngine;
 
 
-public enum DialogueCallback { Debug, Wait, RevealPreference, }
-
 [Serializable]
 public abstract class DialogueEvent {
     /// <summary>

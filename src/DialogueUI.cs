@@ -3,11 +3,6 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UIElements;
 
-public interface IUpdatableUI
-{
-    public void UpdateUI();
-}
-
 public class DialogueUI : MonoBehaviour
 {
     private readonly List<IUpdatableUI> updatableUIList = new();

@@ -1,5 +1,3 @@
-using UnityEngine.Assertions;
-
 /// <summary>
 /// Both bounds are inclusive.
 /// </summary>

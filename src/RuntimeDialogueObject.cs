@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-public enum DialogueNodeType { Sequential, Branch, BranchCondition, PlayerInput, End }
-
 
 #region // dialogue nodes
 
