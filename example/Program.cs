@@ -7,10 +7,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.InputSystem;
 using UnityEngine.Splines;
 using UnityEngine.UIElements;
+using static SceneBuilder;
 using Part = Body.Part;
 
 EngineHost.NewScene();
@@ -90,9 +90,9 @@ Console.WriteLine($"   {odd.name}: Beast does not allow Brainy, so after OnValid
 Console.WriteLine();
 Console.WriteLine("== Camera: focus points and splines ==");
 bool arrived = false;
-var counter = Point("Counter", new Vector3(0, 1.6f, -4), Quaternion.identity, 60);
-var freezer = Point("Freezer", new Vector3(3, 1.6f, 0), Quaternion.Euler(0, 90, 0), 50);
-var table = Point("Table", new Vector3(0, 3, 2), Quaternion.Euler(60, 0, 0), 40);
+var counter = Point("Counter", new Vector3(0, 1.6f, -4), Quaternion.identity, 60, Report);
+var freezer = Point("Freezer", new Vector3(3, 1.6f, 0), Quaternion.Euler(0, 90, 0), 50, Report);
+var table = Point("Table", new Vector3(0, 3, 2), Quaternion.Euler(60, 0, 0), 40, Report);
 freezer.overrideSpeed = freezer.overrideCurve = true;
 freezer.speedOverride = 3;
 freezer.curveOverride = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 0.8f), new Keyframe(1, 1));
@@ -224,25 +224,6 @@ T Asset<T>(string name, Action<T> fill) where T : ScriptableObject
     return asset;
 }
 
-// A mesh, its material and a Connection on a joint child for each (to, local position).
-GameObject Shape(GameObject parent, string name, string mesh, Part part, (Part to, Vector3 at)[] joints)
-{
-    var go = new GameObject(name);
-    if (parent == null) { go.SetActive(false); } else { go.transform.SetParent(parent.transform, false); }
-    go.AddComponent<MeshFilter>().mesh = new Mesh { name = mesh };
-    go.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material { name = mesh + " skin" } };
-    foreach (var (to, at) in joints)
-    {
-        var joint = new GameObject("joint to " + to);
-        joint.transform.SetParent(go.transform, false);
-        joint.transform.localPosition = at;
-        var connection = joint.AddComponent<Connection>();
-        connection.from = part;
-        connection.to = to;
-    }
-    return go;
-}
-
 BodyPart MakePart(string name, Part slot, PartCategory category, PartSubCategory subCategory, PartStats stats, params (Part, Vector3)[] joints)
 {
     var part = shelf.AddComponent<BodyPart>();
@@ -274,32 +255,10 @@ void PrintBody(string when)
     Console.WriteLine("     freezer: " + string.Join(", ", PartInventory.findParts(_ => true, PartInventory.Type.Freezer).Select(p => p.partInfo.name)));
 }
 
-CameraFocusPoint Point(string name, Vector3 position, Quaternion rotation, float fov)
+void Report(string cameraEvent)
 {
-    var go = new GameObject(name);
-    go.SetActive(false);
-    go.transform.position = position;
-    go.transform.rotation = rotation;
-    var point = go.AddComponent<CameraFocusPoint>();
-    point.fov = fov;
-    point.nextPoints = new List<CameraFocusPoint>();
-    (point._onArrival, point._onLeave, point._onGoingTo) = (new UnityEvent(), new UnityEvent(), new UnityEvent());
-    point._onArrival.AddListener(() => { arrived = true; Console.WriteLine($"   [event] arrived at {name}"); });
-    point._onLeave.AddListener(() => Console.WriteLine($"   [event] leaving {name}"));
-    point._onGoingTo.AddListener(() => Console.WriteLine($"   [event] going to {name}"));
-    return point;
-}
-
-// A spline from one point to the next; the editor pass of CameraFocusPoint places its end knots.
-void Link(CameraFocusPoint from, CameraFocusPoint to)
-{
-    from.nextPoints.Add(to);
-    to.previousPoint = from;
-    var spline = new Spline();
-    spline.Add(new BezierKnot(Vector3.zero, new Vector3(0, 0, -1), new Vector3(0, 0, 1)));
-    spline.Add(new BezierKnot(Vector3.zero, new Vector3(0, 0, -1), new Vector3(0, 0, 1)));
-    var container = from.GetComponent<SplineContainer>();
-    container.Splines = container.Splines.Append(spline).ToList();
+    arrived |= cameraEvent.StartsWith("arrival");
+    Console.WriteLine("   [event] " + cameraEvent);
 }
 
 void PrintCamera() => Console.WriteLine($"   camera at {cameraObject.transform.position}, facing {cameraObject.transform.rotation * Vector3.forward}, fov {cameraLens.fieldOfView:F1}");

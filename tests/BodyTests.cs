@@ -36,7 +36,7 @@ public class BodyTests
         var headSlot = Scene.Slot(body, "H");
         Assert.Same(wolfHead, body.head);
         Assert.Equal("wolf head", headSlot.GetComponent<MeshFilter>().mesh.name);
-        Assert.Equal("wolf head", headSlot.GetComponent<MeshRenderer>().sharedMaterials.Single().name);
+        Assert.Equal("wolf head skin", headSlot.GetComponent<MeshRenderer>().sharedMaterials.Single().name);
         Scene.Near(new Vector3(0, 0.8f, 0), headSlot.localPosition);
         Assert.Equal(new[] { bearTorso, gorillaArm, parts[0] }, Freezer());
 

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Splines;
 using Xunit;
+using static SceneBuilder;
 
 public class CameraTests
 {
@@ -11,7 +12,7 @@ public class CameraTests
     {
         Scene.New();
         var events = new List<string>();
-        var (a, b, c) = (Scene.Point("A", Vector3.zero, Quaternion.identity, 60, events), Scene.Point("B", new Vector3(0, 0, 4), Quaternion.identity, 40, events), Scene.Point("C", new Vector3(4, 0, 4), Quaternion.Euler(0, 90, 0), 90, events));
+        var (a, b, c) = (Point("A", Vector3.zero, Quaternion.identity, 60, events.Add), Point("B", new Vector3(0, 0, 4), Quaternion.identity, 40, events.Add), Point("C", new Vector3(4, 0, 4), Quaternion.Euler(0, 90, 0), 90, events.Add));
         c.lerpTowardsRotation = true;
         var manager = Scene.Camera(a, b, c);
         var lens = manager.GetComponent<Camera>();
@@ -49,7 +50,7 @@ public class CameraTests
     {
         var log = Scene.New();
         var events = new List<string>();
-        var (a, b) = (Scene.Point("A", Vector3.zero, Quaternion.identity, 60, events), Scene.Point("B", new Vector3(0, 0, 4), Quaternion.identity, 40, events));
+        var (a, b) = (Point("A", Vector3.zero, Quaternion.identity, 60, events.Add), Point("B", new Vector3(0, 0, 4), Quaternion.identity, 40, events.Add));
         var manager = Scene.Camera(a, b);
 
         manager.ChangeFocusPoint(1);
@@ -74,8 +75,8 @@ public class CameraTests
         Scene.New();
         Application.isEditor = true;
         var events = new List<string>();
-        var (a, b) = (Scene.Point("A", new Vector3(1, 0, 0), Quaternion.Euler(0, 90, 0), 60, events), Scene.Point("B", new Vector3(1, 0, 5), Quaternion.Euler(0, 180, 0), 60, events));
-        var spline = Scene.Link(a, b);
+        var (a, b) = (Point("A", new Vector3(1, 0, 0), Quaternion.Euler(0, 90, 0), 60, events.Add), Point("B", new Vector3(1, 0, 5), Quaternion.Euler(0, 180, 0), 60, events.Add));
+        var spline = Link(a, b);
         a.gameObject.SetActive(true);
         b.gameObject.SetActive(true);
         EngineHost.Step();

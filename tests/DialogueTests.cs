@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.UIElements;
 using Xunit;
 using static Scene;
+using static SceneBuilder;
 
 public class DialogueTests
 {
@@ -24,7 +25,7 @@ public class DialogueTests
     {
         var log = New();
         var events = new List<string>();
-        var (counter, door) = (Point("Counter", Vector3.zero, Quaternion.identity, 60, events), Point("Door", new Vector3(0, 0, 3), Quaternion.identity, 60, events));
+        var (counter, door) = (Point("Counter", Vector3.zero, Quaternion.identity, 60, events.Add), Point("Door", new Vector3(0, 0, 3), Quaternion.identity, 60, events.Add));
         var camera = Scene.Camera(counter, door);
         var (view, talk) = Dialogue(new RDialogueNode[]
         {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Splines;
 using UnityEngine.UIElements;
 using Xunit;
+using static SceneBuilder;
 using Part = Body.Part;
 
 // The engine stand-in and the scripts keep static state (singletons, the freezer): one test at a time.
@@ -48,24 +48,6 @@ static class Scene
         (Part.RightLeg, new Vector3(width / 2, -1, 0)), (Part.LeftLeg, new Vector3(-width / 2, -1, 0)),
     };
 
-    /// <summary>A mesh and material named after it, and a Connection from the part on a joint child for each (to, at).</summary>
-    public static GameObject Shape(string name, Part part, (Part to, Vector3 at)[] joints, GameObject parent = null)
-    {
-        var go = new GameObject(name);
-        if (parent == null) { go.SetActive(false); } else { go.transform.SetParent(parent.transform, false); }
-        go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = name };
-        go.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material { name = name } };
-        foreach (var (to, at) in joints)
-        {
-            var joint = new GameObject("joint");
-            joint.transform.SetParent(go.transform, false);
-            joint.transform.localPosition = at;
-            var connection = joint.AddComponent<Connection>();
-            (connection.from, connection.to) = (part, to);
-        }
-        return go;
-    }
-
     /// <summary>A part whose prefab joins the torso from (0, size, 0), or a torso of that width.</summary>
     public static BodyPart MakePart(string name, Part slot, PartCategory category = null, PartSubCategory subCategory = null, PartStats stats = default, float size = 0.5f)
     {
@@ -73,7 +55,7 @@ static class Scene
         part.partInfo = Asset<PartInfo>(i =>
         {
             (i.name, i.bodyPart, i.category, i.subCategory, i.stats) = (name, slot, category, subCategory, stats);
-            i.prefab = Shape(name, slot, slot == Part.Torso ? TorsoJoints(size) : new[] { (Part.Torso, new Vector3(0, size, 0)) });
+            i.prefab = Shape(null, name, name, slot, slot == Part.Torso ? TorsoJoints(size) : new[] { (Part.Torso, new Vector3(0, size, 0)) });
         });
         return part;
     }
@@ -87,7 +69,7 @@ static class Scene
         for (int i = 0; i < 6; i++)
         {
             var joints = parts[i].partInfo.prefab.GetComponentsInChildren<Connection>().Select(c => (c.to, c.transform.localPosition)).ToArray();
-            Shape(names[i], parts[i].partInfo.bodyPart, joints, root);
+            Shape(root, names[i], names[i], parts[i].partInfo.bodyPart, joints);
         }
         var body = root.AddComponent<Body>();
         (body.head, body.torso, body.rArm, body.lArm, body.rLeg, body.lLeg) = (parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]);
@@ -107,35 +89,6 @@ static class Scene
     public static Transform Slot(Body body, string name) => Enumerable.Range(0, 6).Select(body.transform.GetChild).Single(t => t.name == name);
 
     // ---------------------------------------------------------------- camera
-
-    /// <summary>A focus point that records its events into the list as "arrival X", "leave X", "going to X".</summary>
-    public static CameraFocusPoint Point(string name, Vector3 position, Quaternion rotation, float fov, List<string> events)
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        (go.transform.position, go.transform.rotation) = (position, rotation);
-        var point = go.AddComponent<CameraFocusPoint>();
-        point.fov = fov;
-        point.nextPoints = new List<CameraFocusPoint>();
-        (point._onArrival, point._onLeave, point._onGoingTo) = (new UnityEvent(), new UnityEvent(), new UnityEvent());
-        point._onArrival.AddListener(() => events.Add("arrival " + name));
-        point._onLeave.AddListener(() => events.Add("leave " + name));
-        point._onGoingTo.AddListener(() => events.Add("going to " + name));
-        return point;
-    }
-
-    /// <summary>A spline from one point to the next, straight ahead out of the first and into the second.</summary>
-    public static Spline Link(CameraFocusPoint from, CameraFocusPoint to)
-    {
-        from.nextPoints.Add(to);
-        to.previousPoint = from;
-        var spline = new Spline();
-        spline.Add(new BezierKnot(Vector3.zero, new Vector3(0, 0, -1), new Vector3(0, 0, 1)));
-        spline.Add(new BezierKnot(Vector3.zero, new Vector3(0, 0, -1), new Vector3(0, 0, 1)));
-        var container = from.GetComponent<SplineContainer>();
-        container.Splines = container.Splines.Append(spline).ToList();
-        return spline;
-    }
 
     /// <summary>A camera with CameraManager started at the first point, the points linked in a row; the editor places the knots.</summary>
     public static CameraManager Camera(params CameraFocusPoint[] points)
