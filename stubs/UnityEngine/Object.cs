@@ -29,6 +29,7 @@ namespace UnityEngine
             {
                 foreach (var c in go.components) { c.destroyed = true; }
                 foreach (var child in go.transform.children.ToList()) { Destroy(child.gameObject); }
+                go.transform.parent?.children.Remove(go.transform);
                 EngineHost.scene.Remove(go);
             }
             else if (obj is Component c)
@@ -125,7 +126,6 @@ namespace UnityEngine
         public Transform parent { get; private set; }
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
-        public int childCount => children.Count;
 
         public Vector3 position
         {
