@@ -4,7 +4,6 @@
 // the mouse, and prints the log. The game's own logic is all in src/.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -124,22 +123,14 @@ Travel(() => manager.goBack = true);
 // ---------------------------------------------------------------- Dialogue
 Console.WriteLine();
 Console.WriteLine("== Dialogue ==");
-var ui = new GameObject("Dialogue UI");
-ui.SetActive(false);
-var document = ui.AddComponent<UIDocument>();
-document.visualTreeAsset = VisualTreeAsset.Load(Path.Combine(AppContext.BaseDirectory, "UI", "DialogueUI.uxml"));
-var dialogueUI = ui.AddComponent<DialogueUI>();
-dialogueUI.textSpeed = 3;
-EngineHost.SetField(dialogueUI, "uiDocument", document);
-EngineHost.SetField(dialogueUI, "optionTemplate", VisualTreeAsset.Load(Path.Combine(AppContext.BaseDirectory, "UI", "DialogueOption.uxml")));
-dialogueUI.optionTemplateData = Asset<AnimatedUIData>("Option frames", d =>
+var dialogueUI = DialogueView(3, Asset<AnimatedUIData>("Option frames", d =>
 {
     d.initial_animation = Frames("appear", 2);
     d.enter_animation = Frames("enter", 1);
     d.hover_animation = Frames("hover", 2);
     d.exit_animation = Frames("exit", 1);
     d.finish_animation = Frames("finish", 2);
-});
+}));
 
 var nodes = new RDialogueNode[]
 {
@@ -177,10 +168,9 @@ managerObject.SetActive(false);
 var dialogueManager = managerObject.AddComponent<DialogueManager>();
 dialogueManager.registry = Asset<CharacterRegistry>("Registry", r => r.characters = new List<CharacterData> { character });
 dialogueManager.customer = customer.GetComponent<CharacterComponent>();
-ui.SetActive(true);
 managerObject.SetActive(true);
 
-var root = document.rootVisualElement;
+var root = dialogueUI.GetComponent<UIDocument>().rootVisualElement;
 EngineHost.RunRealTime(0.2f);
 PrintView("before space");
 Press();

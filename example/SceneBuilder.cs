@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Splines;
+using UnityEngine.UIElements;
 using Part = Body.Part;
 
 /// <summary>What the designer lays out in the editor, done in code: shared by the example and the tests.</summary>
@@ -54,5 +56,23 @@ public static class SceneBuilder
         var container = from.GetComponent<SplineContainer>();
         container.Splines = container.Splines.Append(spline).ToList();
         return spline;
+    }
+
+    /// <summary>A view of the src/UI folder, copied beside the program.</summary>
+    public static VisualTreeAsset Uxml(string name) => VisualTreeAsset.Load(Path.Combine(AppContext.BaseDirectory, "UI", name + ".uxml"));
+
+    /// <summary>The dialogue view, active, with its document, option template and option frames.</summary>
+    public static DialogueUI DialogueView(int textSpeed, AnimatedUIData optionFrames)
+    {
+        var go = new GameObject("Dialogue UI");
+        go.SetActive(false);
+        var document = go.AddComponent<UIDocument>();
+        document.visualTreeAsset = Uxml("DialogueUI");
+        var view = go.AddComponent<DialogueUI>();
+        (view.textSpeed, view.optionTemplateData) = (textSpeed, optionFrames);
+        EngineHost.SetField(view, "uiDocument", document);
+        EngineHost.SetField(view, "optionTemplate", Uxml("DialogueOption"));
+        go.SetActive(true);
+        return view;
     }
 }

@@ -177,7 +177,7 @@ public class DialogueTests
             d.fps = 10;
             (d.initial_animation, d.enter_animation, d.hover_animation, d.exit_animation, d.finish_animation) = (Frames("i", 2), Frames("e", 1), Frames("h", 2), Frames("x", 1), Frames("f", 2));
         });
-        var element = OptionTemplate().CloneTree();
+        var element = Uxml("DialogueOption").CloneTree();
         int selected = 0;
         new OptionContainer(element, data, "Pick me", () => selected++);
         var image = element.Q<Image>();

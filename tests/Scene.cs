@@ -136,23 +136,8 @@ static class Scene
         Asset<CharacterData>(c => (c.eid, c.displayName, c.baseIrritation, c.dialogueContainer) = ("test_character", "Mortimer", 2, Asset<DialogueContainer>(d => (d.nodes, d.start_index) = (nodes, startIndex)))),
     });
 
-    /// <summary>The dialogue view with its document and option template, showing text at once (textSpeed 0).</summary>
-    public static DialogueUI View(AnimatedUIData optionFrames = null)
-    {
-        var go = new GameObject("Dialogue UI");
-        go.SetActive(false);
-        var document = go.AddComponent<UIDocument>();
-        document.visualTreeAsset = VisualTreeAsset.Load(Path.Combine(AppContext.BaseDirectory, "UI", "DialogueUI.uxml"));
-        var view = go.AddComponent<DialogueUI>();
-        view.textSpeed = 0;
-        view.optionTemplateData = optionFrames ?? Asset<AnimatedUIData>(_ => { });
-        EngineHost.SetField(view, "uiDocument", document);
-        EngineHost.SetField(view, "optionTemplate", OptionTemplate());
-        go.SetActive(true);
-        return view;
-    }
-
-    public static VisualTreeAsset OptionTemplate() => VisualTreeAsset.Load(Path.Combine(AppContext.BaseDirectory, "UI", "DialogueOption.uxml"));
+    /// <summary>The dialogue view, showing text at once (textSpeed 0).</summary>
+    public static DialogueUI View() => DialogueView(0, Asset<AnimatedUIData>(_ => { }));
 
     /// <summary>A view, a customer with a talk animation, and a DialogueManager waiting for space.</summary>
     public static (DialogueUI view, Animation talk) Dialogue(RDialogueNode[] nodes, int startIndex = 0)
