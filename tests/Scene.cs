@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Splines;
 using UnityEngine.UIElements;
 using Xunit;
 using static SceneBuilder;
