@@ -22,7 +22,6 @@ var brainy = Asset<PartSubCategory>("Brainy", s => s.decayMultiplier = 0.5f);
 var human = Asset<PartCategory>("Human", c => { c.allowedSubCategories = new List<PartSubCategory> { brawny, brainy }; c.synergyBonus = new[] { 0.05f, 0.1f, 0.2f }; });
 var beast = Asset<PartCategory>("Beast", c => { c.allowedSubCategories = new List<PartSubCategory> { brawny }; c.decayMultiplier = 1.5f; });
 
-var shelf = new GameObject("Part shelf");
 (Part, Vector3)[] TorsoJoints(float width) => new[]
 {
     (Part.Head, new Vector3(0, 0.6f, 0)), (Part.RightArm, new Vector3(0.5f * width, 0.4f, 0)), (Part.LeftArm, new Vector3(-0.5f * width, 0.4f, 0)),
@@ -39,17 +38,8 @@ var torsoTest = MakePart("Bear torso", Part.Torso, beast, brawny, new PartStats(
 var rArmTest = MakePart("Gorilla right arm", Part.RightArm, beast, brawny, new PartStats(12, 5, 0, 2), (Part.Torso, new Vector3(-0.2f, 0.4f, 0)));
 
 // The body as laid out in the scene: six slots showing the starting parts.
-var body = new GameObject("Body");
-body.SetActive(false);
-var startingParts = new[] { ("H", head), ("T", torso), ("RA", rArm), ("LA", lArm), ("RL", rLeg), ("LL", lLeg) };
-foreach (var (slot, part) in startingParts)
-{
-    var prefab = part.partInfo.prefab;
-    Shape(body, slot, prefab.GetComponent<MeshFilter>().mesh.name, part.partInfo.bodyPart,
-        prefab.GetComponentsInChildren<Connection>().Select(c => (c.to, c.transform.localPosition)).ToArray());
-}
-var bodyScript = body.AddComponent<Body>();
-(bodyScript.head, bodyScript.torso, bodyScript.rArm, bodyScript.lArm, bodyScript.rLeg, bodyScript.lLeg) = (head, torso, rArm, lArm, rLeg, lLeg);
+var bodyScript = LayOutBody(new[] { head, torso, rArm, lArm, rLeg, lLeg });
+var body = bodyScript.gameObject;
 EngineHost.SetField(bodyScript, "headTest", headTest);
 EngineHost.SetField(bodyScript, "torsoTest", torsoTest);
 EngineHost.SetField(bodyScript, "rArmTest", rArmTest);
@@ -212,17 +202,6 @@ T Asset<T>(string name, Action<T> fill) where T : ScriptableObject
     asset.name = name;
     fill(asset);
     return asset;
-}
-
-BodyPart MakePart(string name, Part slot, PartCategory category, PartSubCategory subCategory, PartStats stats, params (Part, Vector3)[] joints)
-{
-    var part = shelf.AddComponent<BodyPart>();
-    part.partInfo = Asset<PartInfo>(name, i =>
-    {
-        (i.category, i.subCategory, i.bodyPart, i.stats) = (category, subCategory, slot, stats);
-        i.prefab = Shape(null, name + " prefab", name + " mesh", slot, joints);
-    });
-    return part;
 }
 
 void Tick(string field)

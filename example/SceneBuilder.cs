@@ -29,6 +29,33 @@ public static class SceneBuilder
         return go;
     }
 
+    /// <summary>A part on an object of its own, with its PartInfo asset and a prefab holding the given joints.</summary>
+    public static BodyPart MakePart(string name, Part slot, PartCategory category, PartSubCategory subCategory, PartStats stats, params (Part to, Vector3 at)[] joints)
+    {
+        var part = new GameObject(name).AddComponent<BodyPart>();
+        var info = part.partInfo = ScriptableObject.CreateInstance<PartInfo>();
+        (info.name, info.bodyPart, info.category, info.subCategory, info.stats) = (name, slot, category, subCategory, stats);
+        info.prefab = Shape(null, name + " prefab", name + " mesh", slot, joints);
+        return part;
+    }
+
+    /// <summary>An inactive body whose six slots H, T, RA, LA, RL, LL show the given parts as the scene lays them out (their meshes and joints), with Body holding them.</summary>
+    public static Body LayOutBody(BodyPart[] parts)
+    {
+        var root = new GameObject("Body");
+        root.SetActive(false);
+        var slots = new[] { "H", "T", "RA", "LA", "RL", "LL" };
+        for (int i = 0; i < slots.Length; i++)
+        {
+            var prefab = parts[i].partInfo.prefab;
+            Shape(root, slots[i], prefab.GetComponent<MeshFilter>().mesh.name, parts[i].partInfo.bodyPart,
+                prefab.GetComponentsInChildren<Connection>().Select(c => (c.to, c.transform.localPosition)).ToArray());
+        }
+        var body = root.AddComponent<Body>();
+        (body.head, body.torso, body.rArm, body.lArm, body.rLeg, body.lLeg) = (parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]);
+        return body;
+    }
+
     /// <summary>An inactive focus point whose events are reported as "arrival X", "leave X" and "going to X".</summary>
     public static CameraFocusPoint Point(string name, Vector3 position, Quaternion rotation, float fov, Action<string> report)
     {

@@ -35,15 +35,15 @@ public class BodyTests
         Tick(body, "headTester");
         var headSlot = Scene.Slot(body, "H");
         Assert.Same(wolfHead, body.head);
-        Assert.Equal("wolf head", headSlot.GetComponent<MeshFilter>().mesh.name);
-        Assert.Equal("wolf head skin", headSlot.GetComponent<MeshRenderer>().sharedMaterials.Single().name);
+        Assert.Equal("wolf head mesh", headSlot.GetComponent<MeshFilter>().mesh.name);
+        Assert.Equal("wolf head mesh skin", headSlot.GetComponent<MeshRenderer>().sharedMaterials.Single().name);
         Scene.Near(new Vector3(0, 0.8f, 0), headSlot.localPosition);
         Assert.Equal(new[] { bearTorso, gorillaArm, parts[0] }, Freezer());
 
         // The wider torso moves its joints, and the limbs follow them.
         Tick(body, "torsoTester");
         Assert.Same(bearTorso, body.torso);
-        Assert.Equal("bear torso", Scene.Slot(body, "T").GetComponent<MeshFilter>().mesh.name);
+        Assert.Equal("bear torso mesh", Scene.Slot(body, "T").GetComponent<MeshFilter>().mesh.name);
         Scene.Near(new Vector3(-2, 0, 0), Scene.Slot(body, "LA").localPosition);
         Scene.Near(new Vector3(-1, -1.5f, 0), Scene.Slot(body, "LL").localPosition);
         Scene.Near(new Vector3(0, 0.8f, 0), headSlot.localPosition);

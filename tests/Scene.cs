@@ -48,36 +48,19 @@ static class Scene
     };
 
     /// <summary>A part whose prefab joins the torso from (0, size, 0), or a torso of that width.</summary>
-    public static BodyPart MakePart(string name, Part slot, PartCategory category = null, PartSubCategory subCategory = null, PartStats stats = default, float size = 0.5f)
-    {
-        var part = new GameObject(name).AddComponent<BodyPart>();
-        part.partInfo = Asset<PartInfo>(i =>
-        {
-            (i.name, i.bodyPart, i.category, i.subCategory, i.stats) = (name, slot, category, subCategory, stats);
-            i.prefab = Shape(null, name, name, slot, slot == Part.Torso ? TorsoJoints(size) : new[] { (Part.Torso, new Vector3(0, size, 0)) });
-        });
-        return part;
-    }
+    public static BodyPart MakePart(string name, Part slot, PartCategory category = null, PartSubCategory subCategory = null, PartStats stats = default, float size = 0.5f) =>
+        SceneBuilder.MakePart(name, slot, category, subCategory, stats, slot == Part.Torso ? TorsoJoints(size) : new[] { (Part.Torso, new Vector3(0, size, 0)) });
 
-    /// <summary>A body whose six slots H, T, RA, LA, RL, LL show the given parts, filled in by the inspector and started by one frame.</summary>
+    /// <summary>The laid-out body, filled in by the inspector and started by one frame.</summary>
     public static Body MakeBody(BodyPart[] parts, Action<Body> inspector = null)
     {
-        var root = new GameObject("Body");
-        root.SetActive(false);
-        var names = new[] { "H", "T", "RA", "LA", "RL", "LL" };
-        for (int i = 0; i < 6; i++)
-        {
-            var joints = parts[i].partInfo.prefab.GetComponentsInChildren<Connection>().Select(c => (c.to, c.transform.localPosition)).ToArray();
-            Shape(root, names[i], names[i], parts[i].partInfo.bodyPart, joints);
-        }
-        var body = root.AddComponent<Body>();
-        (body.head, body.torso, body.rArm, body.lArm, body.rLeg, body.lLeg) = (parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]);
+        var body = LayOutBody(parts);
         // Start puts the three test parts in the freezer, so they are always filled in.
         EngineHost.SetField(body, "headTest", MakePart("spare head", Part.Head));
         EngineHost.SetField(body, "torsoTest", MakePart("spare torso", Part.Torso));
         EngineHost.SetField(body, "rArmTest", MakePart("spare right arm", Part.RightArm));
         inspector?.Invoke(body);
-        root.SetActive(true);
+        body.gameObject.SetActive(true);
         EngineHost.Step();
         return body;
     }
