@@ -62,6 +62,12 @@ public class CameraFocusPoint : MonoBehaviour
                 }
 
 
+                // A spline without knots yet has nothing to place.
+                if(count == 0)
+                {
+                    continue;
+                }
+
                 var first_point = spline[0];
                 var end_point = spline[count-1];
 

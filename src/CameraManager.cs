@@ -31,14 +31,14 @@ public class CameraManager : MonoBehaviour
 
 
     /// <summary>
-    /// Set from the constructor Unity calls, so the last instance created wins.
+    /// Set from the constructor Unity calls, and again when the scene's instance wakes.
     /// </summary>
     private CameraManager()
     {
         instance = this;
     }
 
-    void OnStart()
+    void Awake()
     {
         instance = this;
     }

@@ -196,7 +196,7 @@ public class DialogueRunner {
                 node = _node as RBranchOptionNode;
             }
 
-            options.Add(node.text);
+            options.Add(node?.text ?? "");
         }
 
         // show options

@@ -29,10 +29,10 @@ public class DialogueUI : MonoBehaviour
     TaskCompletionSource<bool> dialogue_finished;
     TaskCompletionSource<int> option_selected;
 
-    private DialogueUI()
+    private void Awake()
     {
        
-        // Runs when Unity constructs the component; a second instance destroys its own object.
+        // Runs when the component wakes; a second instance destroys its own object.
         if (instance != null && this != instance)
         {
             Destroy(gameObject);
@@ -73,7 +73,7 @@ public class DialogueUI : MonoBehaviour
 
     private void Update()
     {
-        foreach (var _element in updatableUIList) {  _element.UpdateUI(); }
+        foreach (var _element in updatableUIList.ToArray()) {  _element.UpdateUI(); }
 
     }
 
@@ -135,6 +135,8 @@ public class DialogueUI : MonoBehaviour
     {
         // The index counter resets so the next option set numbers from 0.
         option_count = 0;
+        foreach (var _option in current_options) { updatableUIList.Remove(_option); }
+        current_options.Clear();
         option_holder.Clear();
         option_holder.visible = false;
     }

@@ -38,6 +38,9 @@ public class DialogueTests
         });
         EngineHost.Steps(3);
         Assert.False(view.visible);
+        // A second view removes itself and leaves the first one in charge.
+        Assert.True(View() == null);
+        Assert.Same(view, DialogueUI.instance);
 
         // Typed slowly for one step, so the talk animation is seen playing.
         view.textSpeed = 1;
@@ -158,12 +161,17 @@ public class DialogueTests
     }
 
     [Fact]
-    public void OptionsLeadingToANodeThatIsNotAnOptionAreAnError()
+    public void OptionsLeadingToANodeThatIsNotAnOptionAreAnErrorButStillLeadOn()
     {
         var log = New();
-        Dialogue(new RDialogueNode[] { Plain(DialogueNodeType.Start, 1), Plain(DialogueNodeType.PlayerInput, 2), Text("not an option", 3), Plain(DialogueNodeType.End) });
+        var (view, _) = Dialogue(new RDialogueNode[] { Plain(DialogueNodeType.Start, 1), Plain(DialogueNodeType.PlayerInput, 2), Text("not an option", 3), Plain(DialogueNodeType.End) });
         PressSpace();
         Assert.Contains("[error] player input node connected to something that isnt a branch option node", log.ToString());
+        var option = Assert.Single(Root(view).Q<ScrollView>("OptionHolder").Children());
+        Assert.Equal("", option.Q<Label>("OptionLabel").text);
+        option.Q<Button>().SendEvent(new ClickEvent());
+        EngineHost.Step();
+        Assert.Equal("not an option", Shown(view, "DialogueLabel"));
     }
 
     [Fact]

@@ -23,6 +23,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
+            // The engine refuses this while a component is being constructed.
+            if (GameObject.constructing) { throw new InvalidOperationException("Destroy cannot be called from a constructor; use Awake or Start."); }
             if (IsNull(obj)) { return; }
             obj.destroyed = true;
             if (obj is GameObject go)
@@ -47,6 +49,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
+        internal static bool constructing;
 
         public Transform transform { get; }
         public bool activeSelf { get; private set; } = true;
@@ -82,7 +85,9 @@ namespace UnityEngine
             component.gameObject = this;
             const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             var ctor = type.GetConstructor(any, Type.EmptyTypes) ?? type.GetConstructors(any)[0];
-            ctor.Invoke(component, ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+            constructing = true;
+            try { ctor.Invoke(component, ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray()); }
+            finally { constructing = false; }
             components.Add(component);
             if (activeInHierarchy) { EngineHost.Wake(component); }
             return component;
