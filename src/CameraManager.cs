@@ -153,7 +153,6 @@ public class CameraManager : MonoBehaviour
             // position
 
 
-            var _c = currentFocus;
             var _ahead = currentFocus.nextPoints[targetFocusIndex];
 
 
@@ -176,7 +175,7 @@ public class CameraManager : MonoBehaviour
 
             if (_ahead.lerpTowardsRotation)
             {
-                transform.rotation = Quaternion.LerpUnclamped(_c.transform.rotation, _ahead.transform.rotation, evalValue);
+                transform.rotation = Quaternion.LerpUnclamped(currentFocus.transform.rotation, _ahead.transform.rotation, evalValue);
             }
             else
             {
@@ -188,7 +187,7 @@ public class CameraManager : MonoBehaviour
 
 
             // Unclamped, so a curve that overshoots also overshoots the field of view.
-            _camera.fieldOfView = Mathf.LerpUnclamped(_c.fov, _ahead.fov, evalValue);
+            _camera.fieldOfView = Mathf.LerpUnclamped(currentFocus.fov, _ahead.fov, evalValue);
             // check if we arrived to focus point
 
             if (fraction > 1f)
