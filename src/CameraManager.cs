@@ -21,7 +21,7 @@ public class CameraManager : MonoBehaviour
     [SerializeField] public AnimationCurve moveCurve;
 
     private int targetFocusIndex = 0;
-    private float fractionMoved;
+    private float distanceMoved;
     private ManagerState state;
     public CameraFocusPoint currentFocus { get; private set; }
 
@@ -88,7 +88,7 @@ public class CameraManager : MonoBehaviour
             
 
             state = ManagerState.MovingForward;
-            fractionMoved = 0;
+            distanceMoved = 0;
         }
     }
 
@@ -115,7 +115,7 @@ public class CameraManager : MonoBehaviour
                 // reverse.
                 currentFocus = currentFocus.previousPoint;
 
-                fractionMoved = 0;
+                distanceMoved = 0;
             }
             else
             {
@@ -159,12 +159,12 @@ public class CameraManager : MonoBehaviour
             AnimationCurve _curve = (_ahead.overrideCurve ? _ahead.curveOverride : moveCurve);
             float _speed = _ahead.overrideSpeed ? _ahead.speedOverride : baseMoveSpeed;
             // Distance travelled along the path grows by speed times delta time.
-            fractionMoved += Time.deltaTime * _speed;
+            distanceMoved += Time.deltaTime * _speed;
 
             Spline path = currentFocus.splineCollection[targetFocusIndex];
             // Dividing by path length turns distance into a 0 to 1 fraction, e.g. 3 of 6 units
             // gives 0.5.
-            float fraction = fractionMoved / path.GetLength();
+            float fraction = distanceMoved / path.GetLength();
 
             // Backwards runs the curve mirrored, from 1 down to 0.
             var evalValue = direction > 0 ? _curve.Evaluate(fraction) : 1 - _curve.Evaluate(fraction);
